@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// This is not a MonoBehaviour, so Unity never calls these methods.
+/// </summary>
+public class Localisation
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}
