@@ -67,8 +67,8 @@ public class Addon : MonoBehaviour
 			switch(temp.type)
 			{
 			// Beams and electric fire pass through, leaving both the addon and the shot alive.
-			case Fire.Type.FIRE_BEAM:
-			case Fire.Type.FIRE_ELECTRIC:
+			case Fire.Type._7_FIRE_BEAM:
+			case Fire.Type._9_FIRE_ELECTRIC:
 				return;
 			}
 			

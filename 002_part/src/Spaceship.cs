@@ -181,7 +181,7 @@ public class Spaceship:MonoBehaviour
             }
             else
             {
-                D.Log("DOESNT EXIST");
+                Debug.Log("DOESNT EXIST");
             }
         }
         addonList.Clear();
@@ -466,7 +466,7 @@ public class Spaceship:MonoBehaviour
         // Shield level 1 multiplies damage by 1.0; level 11 multiplies it by 0.8.
         damage *= (11 - Game.instance.spaceshipScript.current.niv_shield) / 50f + .8f;
 
-        if (Game.instance.gameData.difficulty == Game.Difficulty.EASY) damage /= 2;
+        if (Game.instance.gameData.difficulty == GameData.DIFFICULTY.EASY) damage /= 2;
         // The toast shows damage ×100, e.g. 0.25 shows "-25".
         Game.instance.SetToast(((int)(-damage * 100)).ToString(), 1, Color.red);
         // The shield absorbs at half rate, losing 2 per point of damage; once it cannot cover the

@@ -100,9 +100,9 @@ public class StateChooseLevel :StateProcess {
 			    Game.instance.spaceshipScript.current_level = 0;
                 Game.instance.gameData.Save();
                 Game.instance.state = Game.State.GAME;
-                if (GoogleAnalytics.instance)
+                if (GoogleAnalyticsHelper.instance)
                 {
-                    GoogleAnalytics.instance.LogEvent("Difficulty", "Easy");
+                    GoogleAnalyticsHelper.LogEvent(string.Empty, "Difficulty", "Easy", string.Empty, 0);
                 }
 			}
 			
@@ -112,9 +112,9 @@ public class StateChooseLevel :StateProcess {
                 Game.instance.spaceshipScript.current_level = 0;
                 Game.instance.gameData.Save();
                 Game.instance.state = Game.State.GAME;
-                if (GoogleAnalytics.instance)
+                if (GoogleAnalyticsHelper.instance)
                 {
-                    GoogleAnalytics.instance.LogEvent("Difficulty", "Normal");
+                    GoogleAnalyticsHelper.LogEvent(string.Empty, "Difficulty", "Normal", string.Empty, 0);
                 }
 			}
 			
@@ -124,9 +124,9 @@ public class StateChooseLevel :StateProcess {
                 Game.instance.spaceshipScript.current_level = 0;
                 Game.instance.gameData.Save();
                 Game.instance.state = Game.State.GAME;
-                if (GoogleAnalytics.instance)
+                if (GoogleAnalyticsHelper.instance)
                 {
-                    GoogleAnalytics.instance.LogEvent("Difficulty", "Hard");
+                    GoogleAnalyticsHelper.LogEvent(string.Empty, "Difficulty", "Hard", string.Empty, 0);
                 }
 			}
 			

@@ -104,7 +104,7 @@ public class StateCredits : StateProcess
         GUI.Label(Game.MyRect(40, 150, 400, 500), "- Developer -\n  Jane Roe\n\n- 3D -\n  John Doe\n\n- Audio -\n  Alex Smith"); 
 
         GUI.contentColor = Color.grey;
-        GUI.Label(Game.MyRect(250, 640, 230, 70), "Version "+Game.version,  "statsRight");
+        GUI.Label(Game.MyRect(250, 640, 230, 70), "Version "+CurrentBundleVersion.version,  "statsRight");
         GUI.Label(Game.MyRect(0, 640, 230, 70), CurrentBundleVersion.compileTime,  "stats");
     }
 }

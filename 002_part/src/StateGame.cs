@@ -109,7 +109,7 @@ public class StateGame : StateProcess
         {
             if (Game.instance.spaceshipScript.current.active[i])
             {
-                GoogleAnalytics.instance.LogEvent("Fire", Game.instance.spaceshipScript.current.niv_docksType[i].ToString());
+                GoogleAnalyticsHelper.LogEvent(string.Empty, "Fire", Game.instance.spaceshipScript.current.niv_docksType[i].ToString(), string.Empty, 0);
             }
         }                                
 	}

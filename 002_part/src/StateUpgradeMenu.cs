@@ -99,7 +99,7 @@ public class StateUpgradeMenu : StateProcess {
     // upgrade levels of its weapon type.
     for (int i = 0; i < 5; ++i) {
       Fire.Type t = Game.instance.gameData.upgrades.niv_docksType[i];
-      Fire fire = (Fire)Game.instance.spaceshipScript.fireObjects[(int)t].GetComponent(typeof(Fire));
+      Fire fire = (Fire)((GameObject)Game.instance.spaceshipScript.fireObjects[(int)t]).GetComponent(typeof(Fire));
       if (fire != null) {
         Upgrades.FIRE_UPGRADE upgr = Game.instance.gameData.upgrades.niv_fire[(int)t];
         // DPS

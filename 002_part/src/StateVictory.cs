@@ -49,13 +49,13 @@ public class StateVictory : StateProcess {
 		// A win needs progress past level 0, a non-negative score and a ship still alive; anything
 		// else is logged as a defeat.
 		if (Game.instance.gameData.niv_level > 0 && Game.instance.gameData.score >= 0 && Game.instance.spaceshipScript.life > 0) {
-			if (GoogleAnalytics.instance) {
-				GoogleAnalytics.instance.LogEvent("Victory", "Level " + Game.instance.spaceshipScript.current_level);
+			if (GoogleAnalyticsHelper.instance) {
+				GoogleAnalyticsHelper.LogEvent(string.Empty, "Victory", "Level " + Game.instance.spaceshipScript.current_level, string.Empty, 0);
 			}
 			AudioInterface.instance.PlayFX(AudioInterface.FX.GONGRATZ);
 		}
-		else if (GoogleAnalytics.instance) {
-			GoogleAnalytics.instance.LogEvent("Defeat", "Level " + Game.instance.spaceshipScript.current_level);
+		else if (GoogleAnalyticsHelper.instance) {
+			GoogleAnalyticsHelper.LogEvent(string.Empty, "Defeat", "Level " + Game.instance.spaceshipScript.current_level, string.Empty, 0);
 		}
 		
 		// Saving happens after gold and the best score are updated, so the reward is persisted.
