@@ -104,7 +104,7 @@ public class Option : MonoBehaviour
                 // Five dock slots. Each fire type is bounded by the last index of fireObjects.
                 for (int i = 0; i < 5; i++)
                 {
-                    if (Game.instance.gameData.upgrades.niv_docksType[i] < (Fire.Type)(Game.instance.spaceshipScript.fireObjects.Length - 1))
+                    if (Game.instance.spaceshipScript.current.niv_docksType[i] < (Fire.Type)(Game.instance.spaceshipScript.fireObjects.Length - 1))
                     {
                         Game.instance.spaceshipScript.current.niv_docksType[i]++;
                     }

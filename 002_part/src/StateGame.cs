@@ -381,10 +381,9 @@ public class StateGame : StateProcess
                             }
                             else if (lastChar == '*') // Boss
                             {
-                                // Each '*' after the first doubles the scale: "*3" gives 2, "**3"
-                                // gives 4. Only resist and damage use it; the size is always
-                                // doubled.
-                                float scale = 2.0f;
+                                // Each '*' doubles the scale: "*3" gives 2, "**3" gives 4. Only
+                                // resist and damage use it; the size is always doubled.
+                                float scale = 1.0f;
                                 while (currentChar < level.Length && (lastChar == '*'))
                                 {
                                     lastChar = level[currentChar++];
