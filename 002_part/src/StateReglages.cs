@@ -112,10 +112,12 @@ public class StateReglages : StateProcess {
 			if (GUIInterface.IsClicked(MENU_AUDIO)) {
 				if (Game.instance.gameData.audio) {
 					Game.instance.gameData.audio = false;
+					AudioInterface.instance.audio = false;
 					AudioInterface.instance.StopMusique();
 					GUIInterface.Texte(MENU_AUDIO, "AUDIO (OFF)");
 				} else {
 					Game.instance.gameData.audio = true;
+					AudioInterface.instance.audio = true;
 					AudioInterface.instance.PlayMusique(AudioInterface.Musique.MENU);
 					GUIInterface.Texte(MENU_AUDIO, "AUDIO (ON)");
 				}
