@@ -1,0 +1,110 @@
+// Test helpers: start the game as the start program joins it, drive it like a player, and run the
+// server stand-in behind http_proxy.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play {
+	public static string NewDataDir() {
+		return Path.Combine(Path.GetTempPath(), "shooter-tests", Guid.NewGuid().ToString("N"));
+	}
+
+	// A fresh start with its own saved data.
+	public static Game Start() {
+		return Start(NewDataDir());
+	}
+
+	// A start (or restart) on the given saved data: the scripts' static state is what a new process has.
+	public static Game Start(string dataDir) {
+		GUIInterface.ClearCurrent();
+		Level.loaded = false;
+		Level.levels = new string[21];
+		AudioInterface.instance = null;
+		Game.explodeDispose = 0;
+		InAppBilling.SetPaidForTests(false);
+		Host.Reset(dataDir);
+		Game game = StartScene.Build();
+		Host.Frames(30);
+		return game;
+	}
+
+	public static void Click(string text) {
+		Assert.True(Host.Click(text), "no button \"" + text + "\" on screen:\n" + Host.Screen());
+	}
+
+	public static bool Shows(string text) {
+		return Host.LastGui.Any(r => r.Text == text);
+	}
+
+	public static bool ShowsPart(string part) {
+		return Host.LastGui.Any(r => r.Text != null && r.Text.Contains(part));
+	}
+
+	// PLAY, a name and NORMAL: the tutorial (level 0) is running.
+	public static Game NewPlayer(string name = "Ann") {
+		Game game = Start();
+		Click("PLAY");
+		Host.Frames(5);
+		Host.Type(name);
+		Host.Frames(5);
+		Click("NORMAL");
+		Host.Frames(5);
+		return game;
+	}
+
+	// Runs frames until the condition holds; false if it never does within max frames.
+	public static bool RunUntil(Func<bool> done, int max) {
+		for (int i = 0; i < max; i++) {
+			if (done()) {
+				return true;
+			}
+			Host.Frame();
+		}
+		return done();
+	}
+
+	public static IEnumerable<GameObject> Tagged(string tag) {
+		return Host.Objects.Where(o => o.activeInHierarchy && o.tag == tag);
+	}
+}
+
+// The server stand-in on a free port, with http_proxy pointing at it while it runs.
+public sealed class Server : IDisposable {
+	private readonly Process process;
+	private readonly List<string> output = new List<string>();
+
+	public Server(int version = 1) {
+		string dir = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(dir, "stubs", "server.py"))) {
+			dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+		}
+		ProcessStartInfo info = new ProcessStartInfo("python3", "stubs/server.py --port 0 --version " + version);
+		info.WorkingDirectory = dir;
+		info.RedirectStandardOutput = true;
+		info.UseShellExecute = false;
+		process = Process.Start(info);
+		string first = process.StandardOutput.ReadLine();
+		Assert.StartsWith("listening ", first);
+		process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
+		process.BeginOutputReadLine();
+		Environment.SetEnvironmentVariable("http_proxy", "http://" + first.Substring("listening ".Length));
+	}
+
+	// Lines the server printed (analytics hits), after a short wait for them to arrive.
+	public List<string> Output() {
+		System.Threading.Thread.Sleep(300);
+		lock (output) return new List<string>(output);
+	}
+
+	public void Dispose() {
+		Environment.SetEnvironmentVariable("http_proxy", null);
+		process.Kill();
+		process.WaitForExit();
+	}
+}
