@@ -42,6 +42,8 @@ namespace UnityEngine {
 		internal static List<GuiRecord> records = new List<GuiRecord>();
 		internal static List<GuiRecord> last = new List<GuiRecord>();
 		internal static Vector2? click;
+		// A click on the button drawn with this text, wherever it has slid to.
+		internal static string clickText;
 		internal static string typed;
 		static Vector2 offset;
 		static readonly Stack<Vector2> offsets = new Stack<Vector2>();
@@ -58,12 +60,14 @@ namespace UnityEngine {
 		internal static void EndPass() {
 			last = records;
 			click = null;
+			clickText = null;
 		}
 
 		internal static void Clear() {
 			BeginPass();
 			last = new List<GuiRecord>();
 			click = null;
+			clickText = null;
 			typed = null;
 		}
 
@@ -74,8 +78,10 @@ namespace UnityEngine {
 		}
 
 		static bool Take(Rect abs) {
-			if (click.HasValue && abs.Contains(click.Value)) {
+			GuiRecord button = records[records.Count - 1];
+			if ((click.HasValue && abs.Contains(click.Value)) || (clickText != null && button.Text.Trim() == clickText)) {
 				click = null;
+				clickText = null;
 				return true;
 			}
 			return false;

@@ -40,13 +40,12 @@ namespace UnityEngine {
 		// A click (top-left GUI pixels) for the next OnGUI pass: the first Button under it gets it.
 		public static void Tap(float x, float y) { GUI.click = new Vector2(x, y); }
 
-		// Taps the centre of the first Button of the last pass showing text, then runs a frame.
+		// Clicks the Button drawn with this text in the next OnGUI pass (wherever a sliding button
+		// has got to), then runs a frame; false if the last pass drew no such button.
 		public static bool Click(string text) {
 			string want = (text ?? "").Trim();
-			GuiRecord button = GUI.last.FirstOrDefault(r => r.Kind == "Button" && r.Text.Trim() == want);
-			if (button == null) return false;
-			Vector2 c = button.Rect.center;
-			Tap(c.x, c.y);
+			if (!GUI.last.Any(r => r.Kind == "Button" && r.Text.Trim() == want)) return false;
+			GUI.clickText = want;
 			Frame();
 			return true;
 		}
