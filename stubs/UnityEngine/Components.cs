@@ -80,22 +80,15 @@ namespace UnityEngine {
 			enabled = ((Collider)src).enabled;
 		}
 
-		// World volumes (boxes stay axis-aligned: rotation ignored) touch or overlap.
+		// World volumes touch or overlap: boxes are oriented by their transform (separating axes).
 		internal static bool Overlap(Collider a, Collider b) {
 			if (a is SphereCollider sa && b is SphereCollider sb) {
 				float r = sa.WorldRadius() + sb.WorldRadius();
 				return (sa.bounds.center - sb.bounds.center).sqrMagnitude <= r * r;
 			}
-			if (a is SphereCollider s1) return SphereBox(s1, b.bounds);
-			if (b is SphereCollider s2) return SphereBox(s2, a.bounds);
-			return a.bounds.Intersects(b.bounds);
-		}
-
-		static bool SphereBox(SphereCollider s, Bounds box) {
-			Vector3 c = s.bounds.center, min = box.min, max = box.max;
-			Vector3 p = new Vector3(Mathf.Clamp(c.x, min.x, max.x), Mathf.Clamp(c.y, min.y, max.y), Mathf.Clamp(c.z, min.z, max.z));
-			float r = s.WorldRadius();
-			return (p - c).sqrMagnitude <= r * r;
+			if (a is SphereCollider s1) return ((BoxCollider)b).Distance(s1.bounds.center) <= s1.WorldRadius();
+			if (b is SphereCollider s2) return ((BoxCollider)a).Distance(s2.bounds.center) <= s2.WorldRadius();
+			return BoxCollider.Overlap((BoxCollider)a, (BoxCollider)b);
 		}
 	}
 
@@ -103,24 +96,66 @@ namespace UnityEngine {
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
-		public override Bounds bounds { get { return new Bounds(WorldCenter(center), Vector3.Scale(size, AbsScale())); } }
+		// The world box: centre, unit axes and half sizes.
+		Vector3 Centre() { return WorldCenter(center); }
+		Vector3[] Axes() { Quaternion q = transform.rotation; return new[] { q * Vector3.right, q * Vector3.up, q * Vector3.forward }; }
+		Vector3 Half() { return Vector3.Scale(size, AbsScale()) * 0.5f; }
 
-		// Slab test against the world box; works whatever the object's active state.
+		// The world axis-aligned box around the oriented one.
+		public override Bounds bounds {
+			get {
+				Vector3[] a = Axes();
+				Vector3 h = Half();
+				Vector3 e = Vector3.zero;
+				for (int i = 0; i < 3; i++) e += new Vector3(Math.Abs(a[i].x), Math.Abs(a[i].y), Math.Abs(a[i].z)) * h[i];
+				return new Bounds(Centre(), e * 2);
+			}
+		}
+
+		internal static bool Overlap(BoxCollider p, BoxCollider q) {
+			Vector3[] a = p.Axes(), b = q.Axes();
+			Vector3 ha = p.Half(), hb = q.Half(), d = q.Centre() - p.Centre();
+			List<Vector3> axes = new List<Vector3>(a);
+			axes.AddRange(b);
+			foreach (Vector3 x in a) foreach (Vector3 y in b) {
+				Vector3 c = Vector3.Cross(x, y);
+				if (c.sqrMagnitude > 1e-6f) axes.Add(c.normalized);
+			}
+			foreach (Vector3 l in axes) {
+				float ra = 0, rb = 0;
+				for (int i = 0; i < 3; i++) {
+					ra += ha[i] * Math.Abs(Vector3.Dot(a[i], l));
+					rb += hb[i] * Math.Abs(Vector3.Dot(b[i], l));
+				}
+				if (Math.Abs(Vector3.Dot(d, l)) > ra + rb) return false;
+			}
+			return true;
+		}
+
+		// Distance from a point to the box (0 inside).
+		internal float Distance(Vector3 point) {
+			Vector3[] a = Axes();
+			Vector3 h = Half(), d = point - Centre(), outside = Vector3.zero;
+			for (int i = 0; i < 3; i++) {
+				float t = Vector3.Dot(d, a[i]);
+				outside[i] = Math.Max(0f, Math.Abs(t) - h[i]);
+			}
+			return outside.magnitude;
+		}
+
+		// Slab test in the box's own axes; works whatever the object's active state.
 		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) {
 			hitInfo = new RaycastHit();
-			Bounds b = bounds;
-			Vector3 o = ray.origin, d = ray.direction, min = b.min, max = b.max;
+			Vector3[] a = Axes();
+			Vector3 h = Half(), o = ray.origin - Centre();
 			float tmin = 0f, tmax = maxDistance;
 			for (int i = 0; i < 3; i++) {
-				float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-				float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-				float lo = i == 0 ? min.x : i == 1 ? min.y : min.z;
-				float hi = i == 0 ? max.x : i == 1 ? max.y : max.z;
+				float oi = Vector3.Dot(o, a[i]), di = Vector3.Dot(ray.direction, a[i]);
 				if (Math.Abs(di) < 1e-8f) {
-					if (oi < lo || oi > hi) return false;
+					if (oi < -h[i] || oi > h[i]) return false;
 					continue;
 				}
-				float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
+				float t1 = (-h[i] - oi) / di, t2 = (h[i] - oi) / di;
 				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
 				tmin = Math.Max(tmin, t1);
 				tmax = Math.Min(tmax, t2);
