@@ -4,8 +4,9 @@ using System.Reflection;
 using UnityEngine;
 
 public static class StartScene {
-	// Colliders are tall along y so that a shot and an enemy meet whatever the height the turning
-	// World gives them; only their ground footprint matters in this top-down game.
+	// The playfield (ship, game plane, spawn zones, camera anchors) lives in the turning World, as
+	// the shots and enemies the scripts parent to it. Colliders are tall along their own y, so that
+	// what drifts off the plane (enemies move along the engine's fixed z) still meets by footprint.
 	const float TALL = 200f;
 
 	// Enemy numbers by Rocher.Type 1..15: resist, speed, damage, fire rate (0: no shot), probaToPop.
@@ -52,7 +53,7 @@ public static class StartScene {
 		Obj("Background", Vector3.zero, null).AddComponent<Rotate>().guiTexture = Obj("Stars", Vector3.zero, null).AddComponent<GUITexture>();
 
 		// The game plane is only aimed at (Collider.Raycast); inactive, it touches nothing.
-		GameObject plane = Obj("Ecran", Vector3.zero, null);
+		GameObject plane = Obj("Ecran", Vector3.zero, world);
 		plane.AddComponent<BoxCollider>().size = new Vector3(40, 0.01f, 60);
 		plane.SetActive(false);
 
@@ -67,7 +68,7 @@ public static class StartScene {
 			fireTextures[i] = Texture("fire" + i);
 		}
 
-		GameObject ship = BuildShip(fires, fireTextures, explosion);
+		GameObject ship = BuildShip(fires, fireTextures, explosion, world);
 
 		Game game;
 		GameObject gameObj = Obj("Game", Vector3.zero, null);
@@ -82,10 +83,10 @@ public static class StartScene {
 		game.go_ecran = plane;
 		game.go_particle = particle;
 		game.go_firePiece = Prefab("FirePiece", "Untagged");
-		game.go_initCamera = Anchor("InitCamera", new Vector3(0, 30, 0), Quaternion.Euler(90, 180, 0));
-		game.go_posCameraGame1 = Anchor("CameraGame1", new Vector3(0, 30, 0), Quaternion.Euler(90, 180, 0));
-		game.go_posCameraGame2 = Anchor("CameraGame2", new Vector3(0, 20, 20), Quaternion.Euler(45, 180, 0));
-		game.go_posCameraMenu = Anchor("CameraMenu", new Vector3(0, 14, 10), Quaternion.Euler(20, 180, 0));
+		game.go_initCamera = Anchor("InitCamera", new Vector3(0, 30, 0), Quaternion.Euler(90, 180, 0), world);
+		game.go_posCameraGame1 = Anchor("CameraGame1", new Vector3(0, 30, 0), Quaternion.Euler(90, 180, 0), world);
+		game.go_posCameraGame2 = Anchor("CameraGame2", new Vector3(0, 20, 20), Quaternion.Euler(45, 180, 0), world);
+		game.go_posCameraMenu = Anchor("CameraMenu", new Vector3(0, 14, 10), Quaternion.Euler(20, 180, 0), null);
 		game.go_upgradeSpaceship = Obj("UpgradeSpaceship", new Vector3(0, 10, 0), null);
 		game.go_upgradeMode = Obj("UpgradeMode", Vector3.zero, null);
 		game.go_upgradeMode.AddComponent<UpgradeFollow>().popCamera = game.go_initCamera;
@@ -93,9 +94,9 @@ public static class StartScene {
 		game.rocherMenuModel = Obj("RocherMenuModel", new Vector3(0, 5, 0), game.rocherMenu);
 		game.rocherMenuModel.AddComponent<RotateMe>();
 		game.rocherMenu.SetActive(false);
-		game.popZoneUp = new GameObject[] { Zone("PopUp0", new Vector3(-8, 0, -15)), Zone("PopUp1", new Vector3(8, 0, -15)) };
-		game.popZoneSide = new GameObject[] { Zone("PopRight", new Vector3(-9, 0, -5)), Zone("PopLeft", new Vector3(9, 0, -5)) };
-		Obj("ProtectZone", new Vector3(0, 0, 12), null).AddComponent<ProtectZone>();
+		game.popZoneUp = new GameObject[] { Zone("PopUp0", new Vector3(-8, 0, -15), world), Zone("PopUp1", new Vector3(8, 0, -15), world) };
+		game.popZoneSide = new GameObject[] { Zone("PopRight", new Vector3(-9, 0, -5), world), Zone("PopLeft", new Vector3(9, 0, -5), world) };
+		Obj("ProtectZone", new Vector3(0, 0, 12), world).AddComponent<ProtectZone>();
 
 		game.options = new Object[OPTIONS.Length];
 		for (int i = 0; i < OPTIONS.Length; i++) {
@@ -143,8 +144,8 @@ public static class StartScene {
 		return game;
 	}
 
-	static GameObject BuildShip(Object[] fires, Texture2D[] fireTextures, GameObject explosion) {
-		GameObject ship = Obj("Spaceship", new Vector3(0, 0, 10), null);
+	static GameObject BuildShip(Object[] fires, Texture2D[] fireTextures, GameObject explosion, GameObject world) {
+		GameObject ship = Obj("Spaceship", new Vector3(0, 0, 10), world);
 		ship.SetActive(false);
 		Box(ship, 1.2f);
 		Spaceship s = ship.AddComponent<Spaceship>();
@@ -242,14 +243,14 @@ public static class StartScene {
 		return go;
 	}
 
-	static GameObject Anchor(string name, Vector3 position, Quaternion rotation) {
-		GameObject go = Obj(name, position, null);
+	static GameObject Anchor(string name, Vector3 position, Quaternion rotation, GameObject parent) {
+		GameObject go = Obj(name, position, parent);
 		go.transform.rotation = rotation;
 		return go;
 	}
 
-	static GameObject Zone(string name, Vector3 position) {
-		GameObject go = Obj(name, position, null);
+	static GameObject Zone(string name, Vector3 position, GameObject parent) {
+		GameObject go = Obj(name, position, parent);
 		go.AddComponent<popZone>();
 		return go;
 	}
