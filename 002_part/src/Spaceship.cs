@@ -555,6 +555,7 @@ public class Spaceship:MonoBehaviour
         }
         else
         {
+            doubleClicReady = true;
             wpInput.clicDown = false;
             wpInput.clic = false;
         }
