@@ -189,7 +189,9 @@ public class Game : MonoBehaviour {
 		GoogleAnalyticsHelper.LogEvent(string.Empty, category, action, value.ToString(), value);
 	}
 
+	// The list is empty until the server answers, so a screen that filters it waits for the new one.
 	public void ReadScore() {
+		scoreList = new ArrayList();
 		StartCoroutine(ReadScoreFromServer());
 	}
 
