@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -74,31 +75,41 @@ public static class Play {
 	}
 }
 
-// The server stand-in on a free port, with http_proxy pointing at it while it runs.
+// The server stand-in on a free port (levels from the given folder, else the bundled ones), with
+// http_proxy pointing at it while it runs.
 public sealed class Server : IDisposable {
 	private readonly Process process;
 	private readonly List<string> output = new List<string>();
+	private readonly ManualResetEventSlim listening = new ManualResetEventSlim();
 
-	public Server(int version = 1) {
+	public Server(int version = 1, string levels = null) {
 		string dir = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(dir, "stubs", "server.py"))) {
 			dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 		}
-		ProcessStartInfo info = new ProcessStartInfo("python3", "stubs/server.py --port 0 --version " + version);
+		ProcessStartInfo info = new ProcessStartInfo("python3", "stubs/server.py --port 0 --version " + version
+			+ (levels == null ? "" : " --levels " + levels));
 		info.WorkingDirectory = dir;
 		info.RedirectStandardOutput = true;
 		info.UseShellExecute = false;
 		process = Process.Start(info);
-		string first = process.StandardOutput.ReadLine();
-		Assert.StartsWith("listening ", first);
-		process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
+		string address = null;
+		process.OutputDataReceived += (s, e) => {
+			if (e.Data == null) return;
+			if (address == null && e.Data.StartsWith("listening ")) {
+				address = e.Data.Substring("listening ".Length);
+				listening.Set();
+			} else {
+				lock (output) output.Add(e.Data);
+			}
+		};
 		process.BeginOutputReadLine();
-		Environment.SetEnvironmentVariable("http_proxy", "http://" + first.Substring("listening ".Length));
+		Assert.True(listening.Wait(10000), "server did not start");
+		Environment.SetEnvironmentVariable("http_proxy", "http://" + address);
 	}
 
-	// Lines the server printed (analytics hits), after a short wait for them to arrive.
 	public List<string> Output() {
-		System.Threading.Thread.Sleep(300);
+		Thread.Sleep(300);
 		lock (output) return new List<string>(output);
 	}
 

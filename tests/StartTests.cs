@@ -17,4 +17,62 @@ public class StartTests {
 		Assert.StartsWith("#", Level.levels[0]);
 		Assert.Empty(Host.Exceptions);
 	}
+
+	// Online the levels come from the server and are cached with its version; a restart on the same
+	// version reads the cache (a marker put into a cached file shows).
+	[Fact]
+	public void LevelsComeFromTheServerAreCachedAndReadBackWhenItsVersionIsUnchanged() {
+		string dir = Play.NewDataDir();
+		using (new Server(2, ServerLevels(21))) {
+			Game game = Play.Start(dir);
+			Assert.True(Level.loaded);
+			Assert.StartsWith("#server", Level.levels[7]);
+			Assert.Equal(2, game.gameData.versionLVL);
+			string cached = Path.Combine(dir, "level07.txt");
+			Assert.Equal(Level.levels[7], File.ReadAllText(cached));
+			Assert.Equal(21, Directory.GetFiles(dir, "level??.txt").Length);
+			File.WriteAllText(cached, "#marker\n" + Level.levels[7]);
+			game = Play.Start(dir);
+			Assert.True(Level.loaded);
+			Assert.StartsWith("#marker", Level.levels[7]);
+			Assert.Equal(2, game.gameData.versionLVL);
+		}
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// After a cached download: a newer server version downloads again (over the cache), and offline
+	// the cache is preferred to the bundled copy.
+	[Theory]
+	[InlineData(3, false)]
+	[InlineData(0, true)]
+	public void ANewerVersionDownloadsAgainAndOfflineTheCacheIsRead(int version, bool markerKept) {
+		string dir = Play.NewDataDir();
+		using (new Server(2)) {
+			Play.Start(dir);
+		}
+		File.WriteAllText(Path.Combine(dir, "level03.txt"), "#marker\n");
+		Server server = version > 0 ? new Server(version) : null;
+		try {
+			Game game = Play.Start(dir);
+			Assert.True(Level.loaded);
+			Assert.Equal(markerKept, Level.levels[3].StartsWith("#marker"));
+			Assert.Equal(markerKept, File.ReadAllText(Path.Combine(dir, "level03.txt")).StartsWith("#marker"));
+			Assert.Equal(version, game.gameData.versionLVL);
+			Assert.StartsWith("#", Level.levels[20]);
+		} finally {
+			server?.Dispose();
+		}
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// A levels folder for the server: the first n bundled levels, marked.
+	static string ServerLevels(int n) {
+		string dir = Play.NewDataDir();
+		Directory.CreateDirectory(dir);
+		for (int i = 0; i < n; i++) {
+			string name = "level" + i.ToString("00") + ".txt";
+			File.WriteAllText(Path.Combine(dir, name), "#server\n" + File.ReadAllText(Path.Combine(Host.ResourcesPath, name)));
+		}
+		return dir;
+	}
 }
