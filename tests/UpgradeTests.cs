@@ -26,11 +26,13 @@ public class UpgradeTests {
 		Host.Frame();
 	}
 
-	// The toasts are labels drawn by Game.OnGUI.
+	// The toasts are labels drawn by Game.OnGUI, for one second.
 	static void AssertToast(string toast) {
 		foreach (string t in new[] { "Level Locked!", "Insuffisant funds!" }) {
 			Assert.Equal(t == toast, Play.Shows(t));
 		}
+		Host.Frames(50);
+		Assert.False(toast != null && Play.Shows(toast));
 	}
 
 	static GuiRecord[] Docks() {
