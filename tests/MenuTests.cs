@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -110,7 +112,7 @@ public class MenuTests {
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// A paid purchase sets pro, is saved, and asks for a restart (OK quits).
+	// A paid purchase sets pro, is saved, and asks for a restart (OK quits); the restart asks for no banner.
 	[Fact]
 	public void PaidPurchaseSetsProSavesItAndAsksForARestart() {
 		Game game = Play.Start();
@@ -124,7 +126,17 @@ public class MenuTests {
 		Assert.True(Play.ShowsPart("Please restart game"));
 		Play.Click("OK");
 		Assert.True(Host.QuitRequested);
-		game = Play.Start(dir);
+		// Restarted with pro, the ad scripts ask for no banner.
+		TextWriter error = Console.Error;
+		StringWriter log = new StringWriter();
+		Console.SetError(log);
+		try {
+			game = Play.Start(dir);
+		} finally {
+			Console.SetError(error);
+		}
+		Assert.DoesNotContain("AdBannerObserver", log.ToString());
+		Assert.DoesNotContain("AdvertisementHandler", log.ToString());
 		Assert.True(game.gameData.pro_version);
 		Assert.Equal(Color.red, Host.LastGui.First(g => g.Text == "Progress: 0.00%").ContentColor);
 		Assert.Empty(Host.Exceptions);

@@ -86,6 +86,12 @@ public class UpgradeTests {
 		Play.Click("Shield");
 		Play.Click("Bomb");
 		Host.Frame();
+		// Bomb 2 shows the bomb tip in place of the rows until OK.
+		Assert.True(Play.ShowsPart("Use two fingers touch to launch the bomb"));
+		Assert.False(Play.ShowsPart("Shield "));
+		Play.Click("OK");
+		Host.Frame();
+		Assert.False(Play.ShowsPart("Use two fingers"));
 		// 1 * 400, 2 * 2 * 400, 1 * 700
 		Assert.Equal(5000 - 400 - 1600 - 700, game.gameData.gold);
 		Assert.Equal(3, u.niv_shield);
@@ -93,6 +99,24 @@ public class UpgradeTests {
 		Assert.True(Play.Shows("Shield 3/9"));
 		Assert.True(Play.Shows(" $3600"));
 		Assert.True(Play.Shows("$2300"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// BACK leaves through Exit, which saves what the tab bought.
+	[Fact]
+	public void ShipPurchasesSurviveBackAndARestart() {
+		Game game = Hub(1, 1000);
+		string dir = Application.persistentDataPath;
+		Play.Click("SHIP");
+		Host.Frame();
+		Play.Click("Speed");
+		Host.Frame();
+		Play.Click("BACK");
+		Host.Frames(5);
+		Assert.Equal(Game.State.CHOOSE_LEVEL, game.state);
+		game = Play.Start(dir);
+		Assert.Equal(2, game.gameData.upgrades.niv_speed);
+		Assert.Equal(1000 - 600, game.gameData.gold);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -96,6 +96,11 @@ public class Game : MonoBehaviour {
 		instance = this;
 		gameData = new GameData();
 		gameData.Load();
+		// The pro version removes the advertising banner: the ad scripts do not start.
+		if (gameData.pro_version) {
+			GetComponent<AdvertisementManager>().enabled = false;
+			GetComponent<AdmobBanner>().enabled = false;
+		}
 	}
 
 	void Start() {

@@ -36,6 +36,7 @@ public class StateUpgradeShip : StateProcess {
   public override void Exit() {
     // -1 makes FixedUpdate rotate the ship back toward 0 degrees.
     shownUpgradeFire = -1;
+    Game.instance.SaveScore(false);
 
     Game.instance.rocherMenu.SetActive(false);
     Game.instance.go_upgradeMode.SetActive(false);
@@ -218,6 +219,10 @@ public class StateUpgradeShip : StateProcess {
       max = Game.maxLevel[Game.instance.gameData.niv_level, evol];
     }
 
-    Game.instance.ShowUpgradeB (ref myValue, max, name, price, rect);
+    if (Game.instance.ShowUpgradeB (ref myValue, max, name, price, rect)) {
+      if (myValue == 2 && evol == 0) {
+        bombTutoSee = true;
+      }
+    }
   }
 }
