@@ -26,6 +26,7 @@ from urllib.parse import parse_qs, urlsplit
 LEVEL_NAME = re.compile(r"^level\d\d\.txt$")
 scores = {}  # (id, difficulty) -> (difficulty, id, score, name)
 scores_lock = threading.Lock()
+print_lock = threading.Lock()  # print writes the text and the newline apart: one line at a time
 
 
 def score_value(score):
@@ -51,7 +52,8 @@ class Handler(BaseHTTPRequestHandler):
         url = urlsplit(self.path)  # works for "http://host/path?q" and "/path?q"
         path, query = url.path, url.query
         if path.endswith("/__utm.gif"):
-            print("hit " + query, flush=True)
+            with print_lock:
+                print("hit " + query, flush=True)
             return self.answer(200, b"GIF89a", "image/gif")
         if path.endswith("/deathship/levels/version.txt"):
             return self.answer(200, str(self.server.version))
