@@ -4,10 +4,9 @@ using System.Reflection;
 using UnityEngine;
 
 public static class StartScene {
-	// The playfield (ship, game plane, spawn zones, camera anchors) lives in the turning World, as
-	// the shots and enemies the scripts parent to it. Colliders are tall along their own y, so that
-	// what drifts off the plane (enemies move along the engine's fixed z) still meets by footprint.
-	const float TALL = 200f;
+	// The playfield (ship, game plane, spawn zones, camera anchors) lives in World, as the shots and
+	// enemies the scripts parent to it. World is held at its start pose (HoldPose), so nothing leaves
+	// the plane and colliders are sized to their objects.
 
 	// Enemy numbers by Rocher.Type 1..15: resist, speed, damage, fire rate (0: no shot), probaToPop.
 	static readonly float[,] ENEMIES = {
@@ -50,6 +49,7 @@ public static class StartScene {
 		GameObject world = Obj("World", Vector3.zero, null);
 		world.transform.rotation = Quaternion.Euler(0, 180, 0);
 		world.AddComponent<World>();
+		world.AddComponent<HoldPose>();
 		Obj("Background", Vector3.zero, null).AddComponent<Rotate>().guiTexture = Obj("Stars", Vector3.zero, null).AddComponent<GUITexture>();
 
 		// The game plane is only aimed at (Collider.Raycast); inactive, it touches nothing.
@@ -117,6 +117,7 @@ public static class StartScene {
 		addonScript.fireRate = 2;
 		addonScript.onDeath = explosion;
 		Box(addon, 0.8f);
+		addon.AddComponent<Rigidbody>();
 		game.addons = new Object[] { addon };
 
 		game.ennemis = new Object[16];
@@ -148,6 +149,9 @@ public static class StartScene {
 		GameObject ship = Obj("Spaceship", new Vector3(0, 0, 10), world);
 		ship.SetActive(false);
 		Box(ship, 1.2f);
+		// What moves and must meet has a Rigidbody: the ship (its laser is its child), the shots and
+		// the addon; enemies and pickups have none, so they do not touch each other.
+		ship.AddComponent<Rigidbody>();
 		Spaceship s = ship.AddComponent<Spaceship>();
 		s.ailes = Named(new Material(), "wings");
 		s.fireObjects = fires;
@@ -167,7 +171,7 @@ public static class StartScene {
 		s.laserObject.transform.localPosition = new Vector3(0, 0, 12);
 		Fire laser = s.laserObject.AddComponent<Fire>();
 		laser.type = Fire.Type.LASER;
-		s.laserObject.AddComponent<BoxCollider>().size = new Vector3(1, TALL, 24);
+		s.laserObject.AddComponent<BoxCollider>().size = new Vector3(1, 1, 24);
 
 		GameObject bomb = FirePrefab(Fire.Type.BOMB, 10, 100, 1);
 		s.bomb = bomb;
@@ -187,6 +191,7 @@ public static class StartScene {
 		fire.rateUpgraded = rate / 4;
 		fire.ennemiMat = Named(new Material(), "enemyFire");
 		Box(f, 0.5f);
+		f.AddComponent<Rigidbody>();
 		return f;
 	}
 
@@ -263,7 +268,7 @@ public static class StartScene {
 	}
 
 	static void Box(GameObject go, float side) {
-		go.AddComponent<BoxCollider>().size = new Vector3(side, TALL, side);
+		go.AddComponent<BoxCollider>().size = Vector3.one * side;
 	}
 
 	static Texture2D Texture(string name) {
@@ -273,5 +278,21 @@ public static class StartScene {
 	static T Named<T>(T o, string name) where T : Object {
 		o.name = name;
 		return o;
+	}
+}
+
+// World.Update turns World about its X axis and nothing turns it back, while enemies and pickups
+// move along the engine's fixed z: the playfield would leave their path (with no renderer the turn
+// shows nothing here). Added after World, this puts World back to its start pose after each
+// World.Update, so a level plays the same whenever it starts.
+public class HoldPose : MonoBehaviour {
+	Quaternion pose;
+
+	void Awake() {
+		pose = transform.localRotation;
+	}
+
+	void Update() {
+		transform.localRotation = pose;
 	}
 }

@@ -76,6 +76,41 @@ public class GameTests {
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// World turns on the menu; the start holds it, so the tutorial still pays its $1040 after 180 s.
+	[Fact]
+	public void ALevelStartedAfterALongWaitOnTheMenuPlaysAsOneStartedAtOnce() {
+		Game game = Play.Start();
+		Host.Frames(9000);
+		Play.Click("PLAY");
+		Host.Frames(5);
+		Host.Type("Ann");
+		Host.Frames(5);
+		Play.Click("NORMAL");
+		Host.TouchDown(new Vector2(240, 700));
+		Assert.True(Play.RunUntil(() => game.state == Game.State.VICTORY, 5000));
+		Assert.Equal(1040, game.gameData.gold);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// Enemies have no Rigidbody, so the five small ships a killed TANK leaves do not touch each other.
+	[Fact]
+	public void AKilledTanksSmallShipsLiveOn() {
+		Game game = InLevel(1, QUIET);
+		GameObject tank = Drop(game.GetEnnemiPrefab(Rocher.Type.ROCHER_2_TANK), new Vector3(0, 0, -5));
+		int[] kills = game.gameData.nb_kills;
+		Assert.True(Play.RunUntil(() => {
+			if (kills[(int)Rocher.Type.ROCHER_2_TANK] == 0) {
+				Drop(game.spaceshipScript.fireObjects[0], tank.transform.position);
+			}
+			return kills[(int)Rocher.Type.ROCHER_2_TANK] == 1;
+		}, 100));
+		// Past the 0.5 s an enemy takes to go once destroyed.
+		Host.Frames(30);
+		Assert.Equal(5, Play.Tagged("Rocher").Count(r => r.GetComponent<Rocher>().type == Rocher.Type.ROCHER_1_SMALL));
+		Assert.Equal(0, kills[(int)Rocher.Type.ROCHER_1_SMALL]);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void EnemyShotsAndRamsHurtTheShipAndTheShieldTakesTheBlowFirst() {
 		Game game = InLevel(1, QUIET);

@@ -288,15 +288,17 @@ public class ScreensTests {
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// World.Update runs, but the start holds World at its start pose; what still shows is the
+	// background, the menu model and World's speed in a level.
 	[Fact]
-	public void WorldTurnsSlowlyOutsideTheGameFasterInItBackgroundAndMenuModelSpin() {
+	public void WorldHeldStillGetsItsGameSpeedBackgroundAndMenuModelSpin() {
 		Game game = Play.Start();
 		Transform world = World.instance.transform;
 		Transform background = Host.Objects.First(o => o.name == "Background").transform;
 		Transform model = game.rocherMenuModel.transform;
 		Quaternion w = world.rotation, b = background.rotation;
 		Host.Frames(50);
-		Assert.Equal(1f, Turned(w, world.rotation), 2);
+		Assert.Equal(0f, Turned(w, world.rotation), 2);
 		Assert.Equal(5f, Turned(b, background.rotation), 2);
 		// In a second the menu alone turns the model 25 degrees; RotateMe adds its own spin.
 		Quaternion m = model.rotation;
@@ -305,10 +307,9 @@ public class ScreensTests {
 
 		game = Play.NewPlayer();
 		Assert.Equal(Game.State.GAME, game.state);
-		w = World.instance.transform.rotation;
 		Host.Frames(50);
 		Assert.Equal(Game.instance.speed * 2.5f, World.instance.speed);
-		Assert.InRange(Turned(w, World.instance.transform.rotation), 2.4f, 2.7f);
+		Assert.Equal(0f, Turned(w, World.instance.transform.rotation), 2);
 		Assert.Empty(Host.Exceptions);
 	}
 

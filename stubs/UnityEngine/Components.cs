@@ -1,4 +1,4 @@
-// Stand-in for the game engine: built-in components (Renderer, colliders, Camera, audio, particles, GUITexture) and assets (Material, textures, clips). Plain, written from the game scripts' calls.
+// Stand-in for the game engine: built-in components (Renderer, colliders, Rigidbody, Camera, audio, particles, GUITexture) and assets (Material, textures, clips). Plain, written from the game scripts' calls.
 using System;
 using System.Collections.Generic;
 
@@ -205,6 +205,9 @@ namespace UnityEngine {
 			radius = ((SphereCollider)src).radius;
 		}
 	}
+
+	// Marks what moves and must meet: a trigger contact needs one on either side (no physics here).
+	public class Rigidbody : Component { }
 
 	public class Camera : Behaviour {
 		public float fieldOfView { get; set; } = 60f;

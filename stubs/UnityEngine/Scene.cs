@@ -231,7 +231,8 @@ namespace UnityEngine {
 			FlushDestroys();
 		}
 
-		// Pairs of colliders that begin to overlap this step get OnTriggerEnter on both sides.
+		// Pairs of colliders that begin to overlap this step get OnTriggerEnter on both sides, when
+		// one of the two has a Rigidbody on its object or a parent.
 		static void Contacts() {
 			List<Collider> cols = new List<Collider>();
 			foreach (Component c in components) {
@@ -242,7 +243,7 @@ namespace UnityEngine {
 			for (int i = 0; i < cols.Count; i++) {
 				for (int j = i + 1; j < cols.Count; j++) {
 					Collider a = cols[i], b = cols[j];
-					if (ReferenceEquals(a.go, b.go) || !Collider.Overlap(a, b)) continue;
+					if (ReferenceEquals(a.go, b.go) || !(HasBody(a) || HasBody(b)) || !Collider.Overlap(a, b)) continue;
 					long key = ((long)Math.Min(a.id, b.id) << 32) | (uint)Math.Max(a.id, b.id);
 					now.Add(key);
 					if (!touching.Contains(key)) begin.Add((a, b));
@@ -254,6 +255,13 @@ namespace UnityEngine {
 				Trigger(b.go, a);
 			}
 			FlushDestroys();
+		}
+
+		static bool HasBody(Collider c) {
+			for (Transform t = c.transform; t != null; t = t.parent) {
+				if (t.go.GetComponent<Rigidbody>() != null) return true;
+			}
+			return false;
 		}
 
 		static void Trigger(GameObject g, Collider other) {
