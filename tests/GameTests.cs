@@ -76,19 +76,16 @@ public class GameTests {
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// World turns on the menu; the start holds it, so the tutorial still pays its $1040 after 180 s.
+	// World turns on the menu; the start holds it, so after 180 s there a medusa and a heart still
+	// come down the centre to the ship: one kill and, at full life, $1000.
 	[Fact]
 	public void ALevelStartedAfterALongWaitOnTheMenuPlaysAsOneStartedAtOnce() {
-		Game game = Play.Start();
+		Game game = NewPlayerAt(1);
 		Host.Frames(9000);
-		Play.Click("PLAY");
-		Host.Frames(5);
-		Host.Type("Ann");
-		Host.Frames(5);
-		Play.Click("NORMAL");
+		ThroughTheGrid(game, 1, "# a medusa, then a heart\n\n....0.....\n\n\n...!0.....\n" + new string('\n', 40));
 		Host.TouchDown(new Vector2(240, 700));
-		Assert.True(Play.RunUntil(() => game.state == Game.State.VICTORY, 5000));
-		Assert.Equal(1040, game.gameData.gold);
+		Assert.True(Play.RunUntil(() => game.gameData.gold == 1020, 1000), "gold " + game.gameData.gold);
+		Assert.Equal(1, game.gameData.nb_kills[(int)Rocher.Type.ROCHER_0_MEDUSE]);
 		Assert.Empty(Host.Exceptions);
 	}
 
