@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -127,16 +125,9 @@ public class MenuTests {
 		Play.Click("OK");
 		Assert.True(Host.QuitRequested);
 		// Restarted with pro, the ad scripts ask for no banner.
-		TextWriter error = Console.Error;
-		StringWriter log = new StringWriter();
-		Console.SetError(log);
-		try {
-			game = Play.Start(dir);
-		} finally {
-			Console.SetError(error);
-		}
-		Assert.DoesNotContain("AdBannerObserver", log.ToString());
-		Assert.DoesNotContain("AdvertisementHandler", log.ToString());
+		game = Play.Start(dir, out string log);
+		Assert.DoesNotContain("AdBannerObserver", log);
+		Assert.DoesNotContain("AdvertisementHandler", log);
 		Assert.True(game.gameData.pro_version);
 		Assert.Equal(Color.red, Host.LastGui.First(g => g.Text == "Progress: 0.00%").ContentColor);
 		Assert.Empty(Host.Exceptions);

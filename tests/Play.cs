@@ -35,6 +35,19 @@ public static class Play {
 		return game;
 	}
 
+	// A start on the given saved data, with what it logged (the engine's log goes to standard error).
+	public static Game Start(string dataDir, out string log) {
+		TextWriter error = Console.Error;
+		StringWriter writer = new StringWriter();
+		Console.SetError(writer);
+		try {
+			return Start(dataDir);
+		} finally {
+			Console.SetError(error);
+			log = writer.ToString();
+		}
+	}
+
 	public static void Click(string text) {
 		Assert.True(Host.Click(text), "no button \"" + text + "\" on screen:\n" + Host.Screen());
 	}

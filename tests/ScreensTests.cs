@@ -256,15 +256,7 @@ public class ScreensTests {
 
 	[Fact]
 	public void AdsAskForABannerAtStart() {
-		TextWriter error = Console.Error;
-		StringWriter log = new StringWriter();
-		Console.SetError(log);
-		try {
-			Play.Start();
-		} finally {
-			Console.SetError(error);
-		}
-		string text = log.ToString();
+		Play.Start(Play.NewDataDir(), out string text);
 		Assert.Contains("AdBannerObserver.Initialize banner publisher=ca-app-pub-0000000000000000/0000000000", text);
 		Assert.Contains("AdvertisementHandler.Instantiate BANNER app=YOUR_APP_ID HORIZONTAL BOTTOM/CENTER_HORIZONTAL", text);
 		Assert.Contains("AdvertisementHandler.EnableAds", text);
