@@ -235,15 +235,19 @@ namespace UnityEngine {
 		// one of the two has a Rigidbody on its object or a parent.
 		static void Contacts() {
 			List<Collider> cols = new List<Collider>();
+			List<bool> body = new List<bool>();
 			foreach (Component c in components) {
-				if (c is Collider col && col.enabled && Live(col)) cols.Add(col);
+				if (c is Collider col && col.enabled && Live(col)) {
+					cols.Add(col);
+					body.Add(HasBody(col));
+				}
 			}
 			HashSet<long> now = new HashSet<long>();
 			List<(Collider, Collider)> begin = new List<(Collider, Collider)>();
 			for (int i = 0; i < cols.Count; i++) {
 				for (int j = i + 1; j < cols.Count; j++) {
 					Collider a = cols[i], b = cols[j];
-					if (ReferenceEquals(a.go, b.go) || !(HasBody(a) || HasBody(b)) || !Collider.Overlap(a, b)) continue;
+					if (ReferenceEquals(a.go, b.go) || !(body[i] || body[j]) || !Collider.Overlap(a, b)) continue;
 					long key = ((long)Math.Min(a.id, b.id) << 32) | (uint)Math.Max(a.id, b.id);
 					now.Add(key);
 					if (!touching.Contains(key)) begin.Add((a, b));
