@@ -2,7 +2,7 @@
 # Stand-in for the game's web server (levels, high scores, analytics hits); not the real one.
 """Answers proxied requests on 127.0.0.1 (absolute URL in the request line, or a plain path).
 
-  .../deathship/levels/version.txt   the --version number, text/plain, no newline
+  .../deathship/levels/version.txt   the --version text, text/plain, no newline
   .../deathship/levels/levelNN.txt   that file from the --levels folder, 404 if missing
   .../deathship/scores.txt           first line the count of distinct player ids, then one row a
                                      line, best score first: difficulty TAB id TAB score TAB name
@@ -89,7 +89,7 @@ def main():
     here = os.path.dirname(os.path.abspath(__file__))
     parser = argparse.ArgumentParser(description="Stand-in for the game's web server.")
     parser.add_argument("--port", type=int, default=0)
-    parser.add_argument("--version", type=int, default=1)
+    parser.add_argument("--version", default="1")
     parser.add_argument("--levels", default=os.path.join(here, "..", "002_part", "Resources"))
     args = parser.parse_args()
 

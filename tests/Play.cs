@@ -95,12 +95,12 @@ public sealed class Server : IDisposable {
 	private readonly List<string> output = new List<string>();
 	private readonly ManualResetEventSlim listening = new ManualResetEventSlim();
 
-	public Server(int version = 1, string levels = null) {
+	public Server(object version = null, string levels = null) {
 		string dir = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(dir, "stubs", "server.py"))) {
 			dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 		}
-		ProcessStartInfo info = new ProcessStartInfo("python3", "stubs/server.py --port 0 --version " + version
+		ProcessStartInfo info = new ProcessStartInfo("python3", "stubs/server.py --port 0 --version " + (version ?? 1)
 			+ (levels == null ? "" : " --levels " + levels));
 		info.WorkingDirectory = dir;
 		info.RedirectStandardOutput = true;

@@ -40,24 +40,44 @@ public class StartTests {
 		Assert.Empty(Host.Exceptions);
 	}
 
-	// After a cached download: a newer server version downloads again (over the cache), and offline
-	// the cache is preferred to the bundled copy.
+	// A download that fails midway keeps version 0, so the next start downloads all the levels.
+	[Fact]
+	public void ADownloadThatFailsMidwayIsDoneAgainAtTheNextStart() {
+		string dir = Play.NewDataDir();
+		using (new Server(2, ServerLevels(5))) {
+			Game game = Play.Start(dir);
+			Assert.True(Level.loaded);
+			Assert.StartsWith("#server", Level.levels[4]);
+			Assert.DoesNotContain("#server", Level.levels[5]);
+			Assert.Equal(0, game.gameData.versionLVL);
+		}
+		using (new Server(2, ServerLevels(21))) {
+			Game game = Play.Start(dir);
+			Assert.StartsWith("#server", Level.levels[20]);
+			Assert.Equal(2, game.gameData.versionLVL);
+		}
+		Assert.Empty(Host.Exceptions);
+	}
+
+	// After a cached download: a newer server version downloads again (over the cache), and so does
+	// a version that is not a number (saved as 0); offline the cache is preferred to the bundled copy.
 	[Theory]
-	[InlineData(3, false)]
-	[InlineData(0, true)]
-	public void ANewerVersionDownloadsAgainAndOfflineTheCacheIsRead(int version, bool markerKept) {
+	[InlineData("3", false, 3)]
+	[InlineData("new", false, 0)]
+	[InlineData(null, true, 0)]
+	public void ANewerVersionDownloadsAgainAndOfflineTheCacheIsRead(string version, bool markerKept, int saved) {
 		string dir = Play.NewDataDir();
 		using (new Server(2)) {
 			Play.Start(dir);
 		}
 		File.WriteAllText(Path.Combine(dir, "level03.txt"), "#marker\n");
-		Server server = version > 0 ? new Server(version) : null;
+		Server server = version != null ? new Server(version) : null;
 		try {
 			Game game = Play.Start(dir);
 			Assert.True(Level.loaded);
 			Assert.Equal(markerKept, Level.levels[3].StartsWith("#marker"));
 			Assert.Equal(markerKept, File.ReadAllText(Path.Combine(dir, "level03.txt")).StartsWith("#marker"));
-			Assert.Equal(version, game.gameData.versionLVL);
+			Assert.Equal(saved, game.gameData.versionLVL);
 			Assert.StartsWith("#", Level.levels[20]);
 		} finally {
 			server?.Dispose();

@@ -20,7 +20,7 @@ public class Level
     /// </summary>
     public static float GetLoadingProgress()
     {
-        if (levelWWW == null)
+        if (levelWWW == null || avancement > NB_LEVELS)
             return (float)avancement;
         return avancement + levelWWW.progress;
     }
@@ -42,10 +42,9 @@ public class Level
         if (levelWWW.error == null)
         {
             string lvlStr = levelWWW.text;
-            if (lvlStr.Length > 0)
+            // A text that is not a number counts as an empty one: versionLVL stays 0.
+            if (int.TryParse(lvlStr, out versionLVL))
             {
-                versionLVL = int.Parse(lvlStr);
-
                 if (versionLVL == Game.instance.gameData.versionLVL)
                 {
                     Debug.Log("versionLVL == Game.instance.gameData.versionLVL");
@@ -106,8 +105,9 @@ public class Level
 
 		loaded = true;
 
-        // The version is stored only after all 21 levels are filled.
-        Game.instance.gameData.versionLVL = versionLVL;
+        // The version is stored only after all 21 levels are filled, and as 0 when a download
+        // failed, so the next start downloads again.
+        Game.instance.gameData.versionLVL = forceLocal ? 0 : versionLVL;
         Game.instance.gameData.Save();
 
     }
