@@ -43,8 +43,8 @@ public class UpgradeTests {
 	public void TheHubBuysTheNextDockCyclesADocksWeaponShowsTheDpsAndLeads() {
 		Game game = Hub(2, 10000);
 		Upgrades u = game.gameData.upgrades;
-		// Damages over fire rate, all five docks: the dot does 1 each 0.4 s.
-		Assert.True(Play.Shows("DPS = 12.50"), Host.Screen());
+		// Damages over fire rate of the active docks: the dot does 1 each 0.4 s.
+		Assert.True(Play.Shows("DPS = 2.50"), Host.Screen());
 		Assert.Single(Docks());
 		Play.Click("plus");
 		Host.Frame();
@@ -52,12 +52,13 @@ public class UpgradeTests {
 		Assert.Equal(2, u.niv_docks);
 		Assert.Equal(new[] { false, true, false, true, false }, u.active);
 		Assert.True(Play.Shows(" $40000"));
+		Assert.True(Play.Shows("DPS = 5.00"));
 		Assert.Equal(2, Docks().Length);
 		// Weapons up to niv_level / 2, then back to the first.
 		TapCentre(Docks()[0]);
 		Assert.Equal(Fire.Type._1_FIRE_FIRE, u.niv_docksType[1]);
 		Host.Frame();
-		Assert.True(Play.Shows("DPS = 13.00"));
+		Assert.True(Play.Shows("DPS = 5.50"), Host.Screen());
 		TapCentre(Docks()[0]);
 		Assert.Equal(Fire.Type._0_FIRE_DOT, u.niv_docksType[1]);
 		foreach (string tab in new[] { "SHIP", "MENU", "WEAPONS", "MENU" }) {
@@ -178,6 +179,10 @@ public class UpgradeTests {
 		Assert.True(Play.Shows(" $4000"));
 		Assert.True(Play.Shows(" $6600"));
 		Assert.True(Play.Shows("$2350"));
+		// Escape goes back to the hub, as on the ship tab.
+		Host.PressKey(KeyCode.Escape);
+		Host.Frame();
+		Assert.Equal(Game.State.UPGRADE_MENU, game.state);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -319,14 +319,13 @@ public class StateMenu : StateProcess {
 					GUI.Label(Game.MyRectP(0.05f, posY = posY + 0.05f, 0.8f, 0.1f), 
 						"Name: " + ennemi.type.ToString()[9] + ennemi.type.ToString().Substring(10).ToLower());
 					int bestKill = 0;
-					// bestKill is bounds-checked, but the Kills label below indexes nb_kills
-					// directly.
+					// bestKill is bounds-checked; the Kills label shows it.
 					if ((int) type2 < Game.instance.gameData.nb_kills.Length) {
 						bestKill = Game.instance.gameData.nb_kills[(int) type2];
 					}
 					GUI.contentColor = new Color(1, 1, 1, 1 - 5 * Mathf.Abs(posY - 0.3f));
 					GUI.Label(Game.MyRectP(0.05f, posY = posY + 0.03f, 0.8f, 0.1f), 
-						"Kills: " + Game.instance.gameData.nb_kills[(int) type2], "stats");
+						"Kills: " + bestKill, "stats");
 					if (bestKill > 0) {
 						// Damage and fire rate are hidden for types listed here; all stats only
 						// show after at least one kill.

@@ -89,6 +89,7 @@ public class StateReglages : StateProcess {
 				Handheld.Vibrate();
 				Game.instance.gameData.Reset();
 				Game.instance.gameData.Save();
+				Game.instance.rocherMenu.SetActive(true);
 				GUIInterface.Reset();
 				askReset = false;
 			}
@@ -100,7 +101,7 @@ public class StateReglages : StateProcess {
 		} else {
 			// RESET is ignored when niv_level is 0, which is the state a reset produces.
 			if (Game.instance.gameData.niv_level != 0 && GUIInterface.IsClicked(MENU_RESET)) {
-				// The 3D menu is hidden during the prompt and shown again on NO.
+				// The 3D menu is hidden during the prompt and shown again on YES or NO.
 				Game.instance.rocherMenu.SetActive(false);
 				GUIInterface.Reset();
 				askReset = true;

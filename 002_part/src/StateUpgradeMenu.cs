@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Upgrade hub tab: buys extra weapon docks, cycles the weapon type of each active dock and shows
-/// the summed DPS of the five docks.
+/// the summed DPS of the active docks.
 /// </summary>
 public class StateUpgradeMenu : StateProcess {
   const int PRICE_DOCKS = 10000;
@@ -95,12 +95,12 @@ public class StateUpgradeMenu : StateProcess {
 
     // DPS
     float dps = 0;
-    // Sums damage divided by fire rate over all five docks, inactive ones included, each at the
-    // upgrade levels of its weapon type.
+    // Sums damage divided by fire rate over the active docks, each at the upgrade levels of its
+    // weapon type.
     for (int i = 0; i < 5; ++i) {
       Fire.Type t = Game.instance.gameData.upgrades.niv_docksType[i];
       Fire fire = (Fire)((GameObject)Game.instance.spaceshipScript.fireObjects[(int)t]).GetComponent(typeof(Fire));
-      if (fire != null) {
+      if (fire != null && Game.instance.gameData.upgrades.active[i]) {
         Upgrades.FIRE_UPGRADE upgr = Game.instance.gameData.upgrades.niv_fire[(int)t];
         // DPS
         dps += fire.GetDamages(upgr.niv_damages) / fire.GetFireRate(upgr.niv_firerate);

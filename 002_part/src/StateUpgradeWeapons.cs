@@ -50,15 +50,16 @@ public class StateUpgradeWeapons : StateProcess {
 			}
 		}
 		if (Input.GetKeyDown(KeyCode.Escape)) {
-			Game.instance.state = Game.State.MENU;
+			Game.instance.state = Game.State.UPGRADE_MENU;
 		}
 	}
 	
 	/// <summary>
-	/// True when any unlocked weapon has a power or fire-rate level below 10 that current gold can
-	/// pay for, using the same price formula as the rows below.
+	/// True when any unlocked weapon has a power or fire-rate level below the cap of the rows below
+	/// (9, or 10 with the pro version) that current gold can pay for, using the same price formula.
 	/// </summary>
 	public static bool IsUpgradeReady() {
+		int full = Game.instance.gameData.pro_version ? 10 : 9;
 		for(Fire.Type i = Game.instance.gameData.upgrades.LastUnlockedFire(), k = Fire.Type._0_FIRE_DOT; k <= i; k++) {
 			int noiP = Game.instance.gameData.upgrades.niv_fire[(int)k].niv_damages;
 			// The per-level price multiplier grows with the fire type index but stops at 6; for
@@ -67,7 +68,7 @@ public class StateUpgradeWeapons : StateProcess {
 			// The price is the level squared times the factor, so level 0 is free and level 3 of
 			// type 2 costs 9 * 1500 = 13500.
 			int price = noiP * noiP * factor;
-			if (noiP < 10 && Game.instance.gameData.gold >= price) {
+			if (noiP < full && Game.instance.gameData.gold >= price) {
 				return true;
 			}
 			
@@ -75,7 +76,7 @@ public class StateUpgradeWeapons : StateProcess {
 			factor = PRICE_FIRERATE * Mathf.Min(6, (int)k + 1);
 			price = noiF * noiF * factor;
 			
-			if (noiF < 10 && Game.instance.gameData.gold >= price) {
+			if (noiF < full && Game.instance.gameData.gold >= price) {
 				return true;
 			}
 		}
