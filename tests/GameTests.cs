@@ -76,6 +76,17 @@ public class GameTests {
 		Assert.Empty(Host.Exceptions);
 	}
 
+	// A lazy ship mirrors the finger: one held still at the right steers it to the left.
+	[Fact]
+	public void ALazyShipMirrorsAFingerHeldStill() {
+		Game game = InLevel(1, QUIET);
+		game.spaceshipScript.SetLazy(true);
+		Host.TouchDown(new Vector2(400, 700));
+		Host.Frames(60);
+		Assert.True(game.spaceshipScript.transform.position.x > 5, "ship at " + game.spaceshipScript.transform.position);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	// World turns on the menu; the start holds it, so after 180 s there a medusa and a heart still
 	// come down the centre to the ship: one kill and, at full life, $1000.
 	[Fact]

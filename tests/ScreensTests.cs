@@ -292,10 +292,17 @@ public class ScreensTests {
 		Host.Frames(50);
 		Assert.Equal(0f, Turned(w, world.rotation), 2);
 		Assert.Equal(5f, Turned(b, background.rotation), 2);
-		// In a second the menu alone turns the model 25 degrees; RotateMe adds its own spin.
+		// In a second the menu alone turns the model 25 degrees; RotateMe adds its own steady spin
+		// of at most 3 degrees a second, the same ten seconds later.
 		Quaternion m = model.rotation;
 		Host.Frames(50);
-		Assert.True(Math.Abs(Turned(m, model.rotation) - 25) > 1);
+		float turned = Turned(m, model.rotation);
+		Assert.True(Math.Abs(turned - 25) > 1);
+		Assert.InRange(turned, 22, 28);
+		Host.Frames(500);
+		m = model.rotation;
+		Host.Frames(50);
+		Assert.Equal(turned, Turned(m, model.rotation), 1);
 
 		game = Play.NewPlayer();
 		Assert.Equal(Game.State.GAME, game.state);

@@ -669,7 +669,7 @@ public class Rocher : MonoBehaviour {
 			if (model.transform.childCount > 1) {
 				for (var i = 0; i < model.transform.childCount; ++i) {
 					var transform = model.transform.GetChild(i);
-					transform.transform.Translate((transform.transform.position - model.transform.position).normalized * 0.2F);
+					transform.transform.Translate((transform.transform.position - model.transform.position).normalized * 0.2F, Space.World);
 					transform.transform.Rotate(transform.transform.forward, 5, Space.World);
 				}
 			}

@@ -9,7 +9,7 @@ public class RotateMe : MonoBehaviour {
 	}
 	
 	void Update () {
-		// The step grows with Time.time, so the random-direction spin speeds up over time.
-		transform.Rotate(Vector3.up, Time.time * speed);
+		// A steady spin of speed degrees a second, in a random direction.
+		transform.Rotate(Vector3.up, Time.deltaTime * speed);
 	}
 }

@@ -559,10 +559,10 @@ public class Spaceship:MonoBehaviour
             wpInput.clicDown = false;
             wpInput.clic = false;
         }
-        if (isLazy)
+        if (isLazy && Input.touchCount != 0 && (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(0).phase == TouchPhase.Moved))
         {
-            // Applied every frame to the stored position, so while the ship is lazy and no new
-            // touch arrives, X flips back and forth each frame.
+            // Mirrors X once, when a touch has just set the stored position; a finger held still
+            // keeps the mirrored position.
             wpInput.position.x = Screen.width - wpInput.position.x;
         }
     }

@@ -514,7 +514,8 @@ public class StateGame : StateProcess
         // at 1.
         if (Game.instance.spaceshipScript.life != oldLife)
         {
-            textureLife = new Texture2D(1,  1);
+            if (textureLife == null)
+                textureLife = new Texture2D(1,  1);
             textureLife.SetPixel(0, 0, new Color(1-Game.instance.spaceshipScript.life, Game.instance.spaceshipScript.life, 0));
             textureLife.Apply();
             oldLife = Game.instance.spaceshipScript.life;
