@@ -77,7 +77,7 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour
 		requestParams.Add("utmdt", WWW.EscapeURL (page));
 		requestParams.Add("utmhid", ran_num.ToString());
 		requestParams.Add("utmr", "-");
-		requestParams.Add("utmp", page);
+		requestParams.Add("utmp", WWW.EscapeURL (page));
 		requestParams.Add("utmac", accountid);
 		requestParams.Add("utmcc", "__utma" + equal + utma_cookie + "__utmz" + equal + utmb_cookie);
 
@@ -118,7 +118,7 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour
    	
 	private static long GetEpochTime()
 	{
-	    DateTime now = DateTime.Now;
+	    DateTime now = DateTime.UtcNow;
 		string ddd = "1/1/1970 0:00:00 AM";
 		DateTime st = Convert.ToDateTime(ddd);
     	TimeSpan diff = now.Subtract(st);
