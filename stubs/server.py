@@ -90,7 +90,7 @@ def main():
     parser = argparse.ArgumentParser(description="Stand-in for the game's web server.")
     parser.add_argument("--port", type=int, default=0)
     parser.add_argument("--version", default="1")
-    parser.add_argument("--levels", default=os.path.join(here, "..", "002_part", "Resources"))
+    parser.add_argument("--levels", default=os.path.join(here, "..", "Scripts", "Resources"))
     args = parser.parse_args()
 
     server = ThreadingHTTPServer(("127.0.0.1", args.port), Handler)
