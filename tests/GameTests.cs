@@ -1,4 +1,4 @@
-// Playing a level (job 9), the endless level (10), the result screen (11) and the addon (20).
+// Playing a level, the endless level, the result screen and the addon.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// The rules the jobs rest on: progress, damages, weighted picks, level scripts, weapons, docks.
+// The rules the game rests on: progress, damages, weighted picks, level scripts, weapons, docks.
 using System.Linq;
 using UnityEngine;
 using Xunit;

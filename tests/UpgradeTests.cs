@@ -1,4 +1,4 @@
-// The upgrade hub (job 6), the ship upgrades (7) and the weapon upgrades (8).
+// The upgrade hub, the ship upgrades and the weapon upgrades.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
