@@ -102,7 +102,7 @@ public class Option : MonoBehaviour
             case Type.POWERUP:
                 AudioInterface.instance.PlayFX(AudioInterface.FX.BULLET1);
                 // Five dock slots. Each fire type is bounded by the last index of fireObjects.
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < Upgrades.MAX_DOCKS; i++)
                 {
                     if (Game.instance.spaceshipScript.current.niv_docksType[i] < (Fire.Type)(Game.instance.spaceshipScript.fireObjects.Length - 1))
                     {
@@ -113,7 +113,7 @@ public class Option : MonoBehaviour
 
             case Type.POWERUP_FULL:
                 // Docks are capped at 5.
-                if (Game.instance.spaceshipScript.current.niv_docks < 5)
+                if (Game.instance.spaceshipScript.current.niv_docks < Upgrades.MAX_DOCKS)
                 {
                     Game.instance.spaceshipScript.current.niv_docks++;
                     Game.instance.spaceshipScript.current.UpdateUnactiveDocks();

@@ -47,7 +47,7 @@ public class Spaceship:MonoBehaviour
     public Upgrades current = new Upgrades();
 
     public int bombRemaining;
-    float[] currentFireRate = new float[5];
+    float[] currentFireRate = new float[Upgrades.MAX_DOCKS];
 
     public ArrayList addonList = new ArrayList();
 
@@ -94,7 +94,7 @@ public class Spaceship:MonoBehaviour
     {
         scale = transform.localScale.x;
         // Allocated here as well as in Init so FixedUpdate never sees a null array.
-        currentFireRate = new float[5];
+        currentFireRate = new float[Upgrades.MAX_DOCKS];
         gamePlane = Game.instance.go_ecran;
         Game.instance.spaceshipScript.ailes.color = Color.red;
         Init();
@@ -103,7 +103,7 @@ public class Spaceship:MonoBehaviour
     public void Init()
     {
 
-        currentFireRate = new float[5];
+        currentFireRate = new float[Upgrades.MAX_DOCKS];
         model.SetActive(true);
 
         SetLazy(false);
@@ -145,7 +145,7 @@ public class Spaceship:MonoBehaviour
         bombRemaining = Game.instance.gameData.upgrades.niv_bomb - 1;
         SetSpeed(Game.instance.spaceshipScript.current.niv_speed);
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Upgrades.MAX_DOCKS; i++)
         {
             currentFireRate[i] = 0;
         }
@@ -404,7 +404,7 @@ public class Spaceship:MonoBehaviour
 
     private void CreateFire()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Upgrades.MAX_DOCKS; i++)
         {
             // Each dock has its own cooldown time in currentFireRate; only docks switched on by
             // the dock level fire.

@@ -105,7 +105,7 @@ public class StateGame : StateProcess
 
         AudioInterface.instance.PlayMusique(AudioInterface.Musique.GAME);
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < Upgrades.MAX_DOCKS; i++)
         {
             if (Game.instance.spaceshipScript.current.active[i])
             {
@@ -159,7 +159,7 @@ public class StateGame : StateProcess
     {
         float proba = UnityEngine.Random.Range(0.0f, 100.1f);
 
-        for (Rocher.Type i = Rocher.Type.ROCHER_0_MEDUSE; i < (Rocher.Type) 16; ++i)
+        for (Rocher.Type i = Rocher.Type.ROCHER_0_MEDUSE; i < Rocher.Type.ROCHER_UNUSED; ++i)
         {
             UnityEngine.Object ennemi = Game.instance.GetEnnemiPrefab(i);
             Rocher s2 = (Rocher) ((GameObject) ennemi).GetComponent(typeof(Rocher));

@@ -97,7 +97,7 @@ public class StateUpgradeMenu : StateProcess {
     float dps = 0;
     // Sums damage divided by fire rate over the active docks, each at the upgrade levels of its
     // weapon type.
-    for (int i = 0; i < 5; ++i) {
+    for (int i = 0; i < Upgrades.MAX_DOCKS; ++i) {
       Fire.Type t = Game.instance.gameData.upgrades.niv_docksType[i];
       Fire fire = (Fire)((GameObject)Game.instance.spaceshipScript.fireObjects[(int)t]).GetComponent(typeof(Fire));
       if (fire != null && Game.instance.gameData.upgrades.active[i]) {
@@ -124,7 +124,7 @@ public class StateUpgradeMenu : StateProcess {
   /// affordable; it uses the same rule as ShowUpgradeFire so the tab hint and the buy button agree.
   /// </summary>
   public static bool IsUpgradeReady () {
-    for (int i = 0; i < 5; ++i) {
+    for (int i = 0; i < Upgrades.MAX_DOCKS; ++i) {
       if (!Game.instance.gameData.upgrades.active[i]) {
         if ((Game.instance.gameData.upgrades.niv_docks == 1 && i == 3) || 
             (Game.instance.gameData.upgrades.niv_docks == 2 && i == 2) || 

@@ -26,7 +26,7 @@ public class Upgrades
     /// <summary>
     /// One entry per fire type, indexed by (int)Fire.Type.
     /// </summary>
-    public FIRE_UPGRADE[] niv_fire = new FIRE_UPGRADE[13];
+    public FIRE_UPGRADE[] niv_fire = new FIRE_UPGRADE[(int)Fire.Type.COUNT];
 
     public Upgrades()
     {
@@ -42,7 +42,7 @@ public class Upgrades
         niv_docks = 1;
         
 
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < (int)Fire.Type.COUNT; i++)
         {
             niv_fire[i] = new FIRE_UPGRADE();
             niv_fire[i].niv_damages = 1;
@@ -50,7 +50,7 @@ public class Upgrades
             niv_fire[i].niv_size = 1;
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < MAX_DOCKS; i++)
         {
             niv_docksType[i] = Fire.Type._0_FIRE_DOT;
         }
@@ -67,7 +67,7 @@ public class Upgrades
         niv_docks = 3;
         
 
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < (int)Fire.Type.COUNT; i++)
         {
             niv_fire[i] = new FIRE_UPGRADE();
             niv_fire[i].niv_damages = 2;
@@ -75,7 +75,7 @@ public class Upgrades
             niv_fire[i].niv_size = 2;
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < MAX_DOCKS; i++)
         {
             niv_docksType[i] = Fire.Type._0_FIRE_DOT;
         }
@@ -96,7 +96,7 @@ public class Upgrades
         niv_docks = upgrades.niv_docks;
        
 
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < (int)Fire.Type.COUNT; i++)
         {
             niv_fire[i] = new FIRE_UPGRADE();
             niv_fire[i].niv_damages = upgrades.niv_fire[i].niv_damages;
@@ -104,7 +104,7 @@ public class Upgrades
             niv_fire[i].niv_size = upgrades.niv_fire[i].niv_size;
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < MAX_DOCKS; i++)
         {
             niv_docksType[i] = upgrades.niv_docksType[i];
             active[i] = upgrades.active[i];
@@ -184,7 +184,7 @@ public class Upgrades
         niv_bomb = PlayerPrefs.GetInt("niv_bomb");
         niv_docks = PlayerPrefs.GetInt("niv_docks");
        
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < (int)Fire.Type.COUNT; i++)
         {
             niv_fire[i] = new FIRE_UPGRADE();
             niv_fire[i].niv_damages = PlayerPrefs.GetInt("niv_damages" + i);
@@ -192,7 +192,7 @@ public class Upgrades
             niv_fire[i].niv_size = PlayerPrefs.GetInt("niv_size" + i);
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < MAX_DOCKS; i++)
         {
             niv_docksType[i] = (Fire.Type)PlayerPrefs.GetInt("niv_docksType" + i);
         }
@@ -207,14 +207,14 @@ public class Upgrades
         PlayerPrefs.SetInt("niv_bomb", niv_bomb);
         PlayerPrefs.SetInt("niv_docks", niv_docks);
       
-        for (int i = 0; i < 13; i++)
+        for (int i = 0; i < (int)Fire.Type.COUNT; i++)
         {
             PlayerPrefs.SetInt("niv_damages" + i, niv_fire[i].niv_damages);
             PlayerPrefs.SetInt("niv_frequence" + i, niv_fire[i].niv_firerate);
             PlayerPrefs.SetInt("niv_size" + i, niv_fire[i].niv_size);
         }
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < MAX_DOCKS; i++)
         {
             PlayerPrefs.SetInt("niv_docksType" + i, (int)niv_docksType[i]);
         }    
