@@ -46,8 +46,7 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour
 		long timestamp;
 		long random_id;
 		long ran_num;
-		long epochtime = GetEpochTime();
-		timestamp = epochtime;
+		timestamp = GetEpochTime();
 		// The upper bound is exclusive for ints, so the id runs from 10000000 to 99999998.
 		random_id = UnityEngine.Random.Range(10000000, 99999999);
 		ran_num = UnityEngine.Random.Range(1000000000, 2000000000);
@@ -103,11 +102,11 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour
 		// Hashtable order is unspecified, so parameter order can vary between requests.
 		foreach(string key in requestParams.Keys)
 		{
-			paramStrings.Add(key+"="+requestParams[key as object] as string);
+			paramStrings.Add(key+"="+requestParams[key]);
 		}
 		string url = "http://www.google-analytics.com/__utm.gif?" + string.Join("&", paramStrings.ToArray(typeof(string)) as string[]);
 		// The request starts on construction and its response is never awaited.
-		WWW www = new WWW(url);
+		new WWW(url);
 	}
 
 	private IEnumerator CallWWWCoroutine(string url)
@@ -119,8 +118,7 @@ public sealed class GoogleAnalyticsHelper : MonoBehaviour
 	private static long GetEpochTime()
 	{
 	    DateTime now = DateTime.UtcNow;
-		string ddd = "1/1/1970 0:00:00 AM";
-		DateTime st = Convert.ToDateTime(ddd);
+		DateTime st = Convert.ToDateTime("1/1/1970 0:00:00 AM");
     	TimeSpan diff = now.Subtract(st);
     	// 1 day, 2 h, 3 min and 4 s give 93784; fractions of a second are dropped.
     	long result = (((((diff.Days * 24) + diff.Hours) * 60) + diff.Minutes) * 60 + diff.Seconds);

@@ -21,7 +21,7 @@ public class Level
     public static float GetLoadingProgress()
     {
         if (levelWWW == null || avancement > NB_LEVELS)
-            return (float)avancement;
+            return avancement;
         return avancement + levelWWW.progress;
     }
 

@@ -574,10 +574,10 @@ public class Rocher : MonoBehaviour {
 				break;
 				
 			case Rocher.Type.ROCHER_1_SMALL:
-				var i = StateGame.GetGoodOption();
+				var option = StateGame.GetGoodOption();
 				
-				if (i != null) {
-					var p1 = (GameObject)UnityEngine.Object.Instantiate(i, transform.position, World.instance.transform.rotation);
+				if (option != null) {
+					var p1 = (GameObject)UnityEngine.Object.Instantiate(option, transform.position, World.instance.transform.rotation);
 					p1.transform.parent = World.instance.transform;
 					p1.transform.Rotate(Vector3.up, 180.0f);
 				}
@@ -606,11 +606,10 @@ public class Rocher : MonoBehaviour {
 		
 		// There is a 1% drop chance on any destruction, win or not.
 		if (UnityEngine.Random.value > 0.99f) {
-			var i = StateGame.GetGoodOption();
+			var option = StateGame.GetGoodOption();
 			
-			if (i != null) {
-				var position = this.transform.position;
-				var go = (GameObject)UnityEngine.Object.Instantiate(i, position, World.instance.transform.rotation);
+			if (option != null) {
+				var go = (GameObject)UnityEngine.Object.Instantiate(option, this.transform.position, World.instance.transform.rotation);
 				go.transform.parent = World.instance.transform;
 				go.transform.Rotate(Vector3.up, 180.0f);
 			}

@@ -125,20 +125,20 @@ public class StateGame : StateProcess
         UnityEngine.Object ennemiRetour = Game.instance.options[0];
         for (int i=1;i<Game.instance.options.Length;i++)
         {
-            Option s1 = (Option) ((GameObject) Game.instance.options[i]).GetComponent(typeof(Option));
-            if (s1 == null)
+            Option optionScript = (Option) ((GameObject) Game.instance.options[i]).GetComponent(typeof(Option));
+            if (optionScript == null)
                 continue;
 
             // For example, with weights 30 and 20, a roll of 45 skips the first (45-30=15) and
             // picks the second.
-            if (proba < s1.probaToPop)
+            if (proba < optionScript.probaToPop)
             {
                 ennemiRetour = Game.instance.options[i];
                 break;
             }
             else
             {
-                proba -= s1.probaToPop;
+                proba -= optionScript.probaToPop;
             }
         }
         return ennemiRetour;
@@ -162,17 +162,17 @@ public class StateGame : StateProcess
         for (Rocher.Type i = Rocher.Type.ROCHER_0_MEDUSE; i < Rocher.Type.ROCHER_UNUSED; ++i)
         {
             UnityEngine.Object ennemi = Game.instance.GetEnnemiPrefab(i);
-            Rocher s2 = (Rocher) ((GameObject) ennemi).GetComponent(typeof(Rocher));
-            if (s2 == null)
+            Rocher rocherScript = (Rocher) ((GameObject) ennemi).GetComponent(typeof(Rocher));
+            if (rocherScript == null)
                 continue;
 
-            if (proba < s2.probaToPop)
+            if (proba < rocherScript.probaToPop)
             {
                 return i;
             }
             else
             {
-                proba -= s2.probaToPop;
+                proba -= rocherScript.probaToPop;
             }
         }
 

@@ -61,22 +61,22 @@ public class StateUpgradeWeapons : StateProcess {
 	public static bool IsUpgradeReady() {
 		int full = Game.instance.gameData.pro_version ? 10 : 9;
 		for(Fire.Type i = Game.instance.gameData.upgrades.LastUnlockedFire(), k = Fire.Type._0_FIRE_DOT; k <= i; k++) {
-			int noiP = Game.instance.gameData.upgrades.niv_fire[(int)k].niv_damages;
+			int nivDamages = Game.instance.gameData.upgrades.niv_fire[(int)k].niv_damages;
 			// The per-level price multiplier grows with the fire type index but stops at 6; for
 			// example, type 2 gives 500 * 3 = 1500 and types 5 and above give 3000.
 			int factor = PRICE_DAMAGES * Mathf.Min(6, (int)k + 1);
 			// The price is the level squared times the factor, so level 0 is free and level 3 of
 			// type 2 costs 9 * 1500 = 13500.
-			int price = noiP * noiP * factor;
-			if (noiP < full && Game.instance.gameData.gold >= price) {
+			int price = nivDamages * nivDamages * factor;
+			if (nivDamages < full && Game.instance.gameData.gold >= price) {
 				return true;
 			}
 			
-			int noiF = Game.instance.gameData.upgrades.niv_fire[(int)k].niv_firerate;
+			int nivFirerate = Game.instance.gameData.upgrades.niv_fire[(int)k].niv_firerate;
 			factor = PRICE_FIRERATE * Mathf.Min(6, (int)k + 1);
-			price = noiF * noiF * factor;
+			price = nivFirerate * nivFirerate * factor;
 			
-			if (noiF < full && Game.instance.gameData.gold >= price) {
+			if (nivFirerate < full && Game.instance.gameData.gold >= price) {
 				return true;
 			}
 		}

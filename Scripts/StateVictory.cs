@@ -25,8 +25,7 @@ public class StateVictory : StateProcess {
 			Game.instance.spaceshipScript.explosingModel = null;
 		}
 		if (Game.instance.spaceshipScript.current_level == 0) {
-			int lala = Game.instance.gameData.gold;
-			Game.instance.gameData.gold = lala;
+			Game.instance.gameData.gold = Game.instance.gameData.gold;
 		}
 		else {
 			int best = Game.instance.gameData.niv_score[Game.instance.spaceshipScript.current_level];
