@@ -10,7 +10,7 @@ public class StateHighScore : StateProcess
     const int MENU_BACK 				= 9;
 
     const int MENU_EASY 				= 20;
-    const int MENU_MEDIUM 				= 21;
+    const int MENU_NORMAL 				= 21;
     const int MENU_HARD 				= 22;
 
     GameData.DIFFICULTY difficulty;
@@ -32,7 +32,7 @@ public class StateHighScore : StateProcess
 
         GUIInterface.AddObject(MENU_BACK,		Game.MyRect(20, 700, 440, 80), "BACK", GUIInterface.TRANSITION.BOTTOM, "button");
         GUIInterface.AddObject(MENU_EASY,		Game.MyRect(35, 40, 130, 72), string.Empty, GUIInterface.TRANSITION.UP, "button");
-        GUIInterface.AddObject(MENU_MEDIUM,		Game.MyRect(174, 40, 130, 72), string.Empty, GUIInterface.TRANSITION.UP, "button");
+        GUIInterface.AddObject(MENU_NORMAL,		Game.MyRect(174, 40, 130, 72), string.Empty, GUIInterface.TRANSITION.UP, "button");
         GUIInterface.AddObject(MENU_HARD,		Game.MyRect(310, 40, 130, 72), string.Empty, GUIInterface.TRANSITION.UP, "button");
     }
 
@@ -88,9 +88,8 @@ public class StateHighScore : StateProcess
         pas = pas*0.9f;
         scrollPosition.y += pas * Time.fixedDeltaTime * 150;
 
-        // Casting to 0 assumes EASY is the first enum value; the other tabs compare by name.
-        GUIInterface.AddObject(MENU_EASY,		Game.MyRect(35, 40, 130, 72), "EASY", GUIInterface.TRANSITION.FIXE, (int) difficulty==0?"onglet_selected":"onglet");
-        GUIInterface.AddObject(MENU_MEDIUM,		Game.MyRect(174, 40, 130, 72), "NORMAL", GUIInterface.TRANSITION.FIXE, difficulty==GameData.DIFFICULTY.NORMAL?"onglet_selected":"onglet");
+        GUIInterface.AddObject(MENU_EASY,		Game.MyRect(35, 40, 130, 72), "EASY", GUIInterface.TRANSITION.FIXE, difficulty==GameData.DIFFICULTY.EASY?"onglet_selected":"onglet");
+        GUIInterface.AddObject(MENU_NORMAL,		Game.MyRect(174, 40, 130, 72), "NORMAL", GUIInterface.TRANSITION.FIXE, difficulty==GameData.DIFFICULTY.NORMAL?"onglet_selected":"onglet");
         GUIInterface.AddObject(MENU_HARD,		Game.MyRect(310, 40, 130, 72), "HARD", GUIInterface.TRANSITION.FIXE, difficulty==GameData.DIFFICULTY.HARD?"onglet_selected":"onglet");
     }
 
@@ -126,7 +125,7 @@ public class StateHighScore : StateProcess
             SetDifficulty(GameData.DIFFICULTY.EASY);
         }
 
-        if (GUIInterface.IsClicked(MENU_MEDIUM))
+        if (GUIInterface.IsClicked(MENU_NORMAL))
         {
             SetDifficulty(GameData.DIFFICULTY.NORMAL);
         }

@@ -110,7 +110,7 @@ public class StateUpgradeMenu : StateProcess {
 
     // The first hint applies only with one dock at level 2 while dock 2 still holds the first
     // weapon type; otherwise the add-dock hint appears once gold reaches the first dock price.
-    if ((Game.instance.gameData.upgrades.niv_docks == 1 && Game.instance.gameData.niv_level == 2 && Game.instance.gameData.upgrades.niv_docksType[2] == 0)) {
+    if ((Game.instance.gameData.upgrades.niv_docks == 1 && Game.instance.gameData.niv_level == 2 && Game.instance.gameData.upgrades.niv_docksType[2] == Fire.Type._0_FIRE_DOT)) {
       GUI.contentColor = Color.yellow;
       GUI.Label (Game.MyRectP(0.1f, 0.63f, 0.8f, 0.2f), "You can select\nnew weapon here!", "buttonInvert");
     } else if (!Game.instance.gameData.upgrades.active[3] && Game.instance.gameData.gold >= PRICE_DOCKS) {
